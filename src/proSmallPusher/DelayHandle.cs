@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+
+namespace proSmallPusher
+{
+    /// <summary>
+    /// Frame-driven timer list. Each entry counts down by Time.deltaTime and fires once when it
+    /// reaches zero or below.
+    /// </summary>
+    public class DelayHandle
+    {
+        List<strDelay> m_list;
+        List<int> m_listDelete;
+        public DelayHandle()
+        {
+            __Init();
+        }
+
+        public void RemoveAtAll()
+        {
+            __RemoveAtAll();
+        }
+
+        public strDelay DelayCall(float time, Action callback)
+        {
+            return __DelayCall(time, callback);
+        }
+        public void RemoveDelay(strDelay data)
+        {
+            __RemoveDelay(data);
+        }
+
+
+        void __Init()
+        {
+            m_list = new List<strDelay>();
+            // Registers with MainManager's update hub, so MainManager.Init must have run before
+            // this constructor or the timers never tick.
+            MainManager.Instance.RegisterUpdate(__Update);
+        }
+        //每帧
+        void __Update()
+        {
+
+            for (int i = 0; i < m_list.Count; i++)
+            {
+                if (m_list[i] != null)
+                {
+                    m_list[i].delayTime -= UnityEngine.Time.deltaTime;
+                    if (m_list[i].delayTime <= 0 && m_list[i].callback != null)
+                    {
+                        m_list[i].callback();
+                        // The slot is nulled rather than removed so the indices stay valid for the
+                        // rest of this loop; the removal happens below.
+                        m_list[i] = null;
+                        if (m_listDelete == null)
+                        {
+                            m_listDelete = new List<int>();
+                        }
+                        m_listDelete.Add(i);
+                    }
+                }
+            }
+
+            if (m_listDelete != null)
+            {
+                // Indices were recorded in ascending order, so removing from the last one down
+                // keeps the earlier ones valid. For example, with [1, 3], index 3 goes first, then
+                // 1.
+                for (int i = m_listDelete.Count - 1; i >= 0; i--)
+                {
+                    m_list.RemoveAt(m_listDelete[i]);
+                    if (i == 0)
+                    {
+                        m_listDelete = null;
+                    }
+                }
+            }
+        }
+
+        void __RemoveAtAll()
+        {
+            m_list = new List<strDelay>();
+            m_listDelete = new List<int>();
+        }
+
+        strDelay __DelayCall(float time,Action callback)
+        {
+            if (m_list == null)
+            {
+                m_list = new List<strDelay>();
+            }
+
+            strDelay de = new strDelay();
+            de.delayTime = time;
+            de.callback = callback;
+            m_list.Add(de);
+            // The returned entry is the handle that RemoveDelay expects.
+            return de;
+        }
+
+        void __RemoveDelay(strDelay data)
+        {
+           if(m_list.Contains(data))
+           {
+                m_list.Remove(data);
+           }
+        }
+    }
+    public class strDelay
+    {
+       public float delayTime;
+       public Action callback; 
+    }
+}
