@@ -17,7 +17,7 @@ namespace WeChatNetwork
 		private int max_amount;
 		private int total_amount;
 		private string m_info = "Nothing";
-		private string m_Path = "https://game-server.example";
+		private string m_Path = Environment.GetEnvironmentVariable("SMALLPUSHER_SERVER") ?? "https://game-server.example";
 		private string m_key = "YOUR_SIGN_KEY";
 
 		private WeChatSingleton()

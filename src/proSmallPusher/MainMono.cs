@@ -1,5 +1,3 @@
-using EasyMobile;
-using HarmonyHB;
 using System;
 using System.Collections;
 using System.Collections.Generic;

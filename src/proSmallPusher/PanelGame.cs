@@ -298,7 +298,7 @@ namespace proSmallPusher {
                     }
 
                     // 更新每日任务
-                    Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(TaskEvent.AccumulateOnLine30s);
+                    Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(DailyTaskType.OnlineEnvelope.ToInt());
                     // 更新提现任务日期
                     Singleton<HB_DataManager>.Instance.UpdateWithdrawTaskDate(WithdrawTaskDateType.OnlineRedEnvelope);
 

@@ -59,13 +59,13 @@ namespace proSmallPusher
 		{
 			ToolsManager.Instance.PlayAudio(0);
 
-			welvabex.OpenAdResultCallback cb1 = (isSucces) =>
+			lygame.OpenAdResultCallback cb1 = (isSucces) =>
 			{
 				if (!isSucces)
-					welvabex.LyGames.showToast("暂无视频广告，请稍后再试");
+					lygame.LyGames.showToast("暂无视频广告，请稍后再试");
 			};
 
-			welvabex.OnAdClosedCallback cb = (isReward) =>
+			lygame.OnAdClosedCallback cb = (isReward) =>
 			{
 				if (isReward)
 				{
@@ -81,7 +81,7 @@ namespace proSmallPusher
 				}
 			};
 
-			welvabex.LyAds.openAd(Singleton<Const>.Instance.AdList[3], cb1, cb);
+			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[3], cb1, cb);
 		}
 
 		/// <summary>

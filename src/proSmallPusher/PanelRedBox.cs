@@ -104,7 +104,7 @@ namespace proSmallPusher
 
 		private void __WithdrawTip()
 		{
-			welvabex.LyGames.showToast("余额不足，无法提现");
+			lygame.LyGames.showToast("余额不足，无法提现");
 		}
 
 		//CLOSE 常驻状态判断
@@ -145,17 +145,17 @@ namespace proSmallPusher
 			ToolsManager.Instance.PlayAudio(0);
 
 			//如果没有加载到广告，就不关闭当前窗口
-			welvabex.OpenAdResultCallback cb1 = (isSucces) =>
+			lygame.OpenAdResultCallback cb1 = (isSucces) =>
 			{
 				if (!isSucces)
 				{
-					welvabex.LyGames.showToast("暂无视频广告，请稍后再试");
+					lygame.LyGames.showToast("暂无视频广告，请稍后再试");
 					return;
 				}
 				m_btnOpneByAd.interactable = false;
 			};
 
-			welvabex.OnAdClosedCallback cb = (isReward) =>
+			lygame.OnAdClosedCallback cb = (isReward) =>
 			{
 				if (isReward)
 				{
@@ -185,7 +185,7 @@ namespace proSmallPusher
 					m_objSpecialLight.SetActive(false);
 				}
 			};
-			welvabex.LyAds.openAd(Singleton<Const>.Instance.AdList[2], cb1, cb);
+			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[2], cb1, cb);
 		}
 
 		//开启提示按钮
@@ -210,17 +210,17 @@ namespace proSmallPusher
 		{
 			ToolsManager.Instance.PlayAudio(0);
 			//如果没有加载到广告，就不关闭当前窗口
-			welvabex.OpenAdResultCallback cb1 = (isSucces) =>
+			lygame.OpenAdResultCallback cb1 = (isSucces) =>
 			{
 				if (!isSucces)
 				{
-					welvabex.LyGames.showToast("暂无视频广告，请稍后再试");
+					lygame.LyGames.showToast("暂无视频广告，请稍后再试");
 					return;
 				}
 				m_btnTriple.interactable = false;
 			};
 
-			welvabex.OnAdClosedCallback cb = (isReward) =>
+			lygame.OnAdClosedCallback cb = (isReward) =>
 			{
 				if (isReward)
 				{
@@ -236,7 +236,7 @@ namespace proSmallPusher
 					m_btnTriple.gameObject.SetActive(false);
 				}
 			};
-			welvabex.LyAds.openAd(Singleton<Const>.Instance.AdList[2], cb1, cb);
+			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[2], cb1, cb);
 		}
 
 		//领取按钮回调

@@ -42,7 +42,7 @@ namespace proSmallPusher
 
         public PanelWithdraw()
         {
-            ABpath = "Panel/PanelWithdraw";
+            ABpath("Panel/PanelWithdraw");
         }
         
         protected override void _OnInit()
@@ -109,7 +109,7 @@ namespace proSmallPusher
 
         private void __BtnClose()
         {
-            ToolsManager.Instance.PlayAudio(PAUDIO.Click, false);
+            ToolsManager.Instance.PlayAudio(0, false);
             UIManager.Instance.HidePanel<PanelWithdraw>();
         }
 
@@ -188,23 +188,23 @@ namespace proSmallPusher
                 {
                     switch (data.withdrawTaskIndex[i-5])
                     {
-                        case (int)WithdrawTaskType.passLevel:
+                        case (int)WithdrawTaskDateType.playerLv:
                             m_txtCondition[i].text = "达到" + passLvTarget[i] + "关(" + m_gameCondition + "/" + passLvTarget[i] + ")";
                             break;
-                        case (int)WithdrawTaskType.loginDays:
+                        case (int)WithdrawTaskDateType.loginDays:
                             m_txtCondition[i].text = "再登陆" + Singleton<HB_DataManager>.Instance.loadTarget[i-5] + "天(" + data.withdrawTaskSchedule[i-5] + "/"+ Singleton<HB_DataManager>.Instance.loadTarget[i-5] + ")";
                             break;
-                        case (int)WithdrawTaskType.VideoAdExposure:
+                        case (int)WithdrawTaskDateType.vedioCount:
                             m_txtCondition[i].text ="累计观看" +  Singleton<HB_DataManager>.Instance.vedioTarget[i-5] + "次视频(" + data.vedioCountAfter50 + "/" +
                                                      Singleton<HB_DataManager>.Instance.vedioTarget[i-5] + ")";
                             break;
-                        case (int)WithdrawTaskType.PushBoxIntoHole:
+                        case (int)WithdrawTaskDateType.PushBoxIntoHole:
                             m_txtCondition[i].text = "累计将箱子推进洞" + Singleton<HB_DataManager>.Instance.pushBoxTarget[i-5] + "个(" + data.withdrawTaskSchedule[i-5] + "/"+ Singleton<HB_DataManager>.Instance.pushBoxTarget[i-5] + ")";
                             break;
-                        case (int)WithdrawTaskType.OnlineRedEnvelope:
+                        case (int)WithdrawTaskDateType.OnlineRedEnvelope:
                             m_txtCondition[i].text = "累计领取" + Singleton<HB_DataManager>.Instance.onlineRedEnvelopeTarget[i-5] + "次在线红包(" + data.withdrawTaskSchedule[i-5] + "/"+ Singleton<HB_DataManager>.Instance.onlineRedEnvelopeTarget[i-5] + ")";
                             break;
-                        case (int)WithdrawTaskType.boxLottery:
+                        case (int)WithdrawTaskDateType.boxLottery:
                             m_txtCondition[i].text = "使用现金宝箱抽奖" + Singleton<HB_DataManager>.Instance.boxTarget[i-5] + "次(" + data.withdrawTaskSchedule[i-5] + "/"+ Singleton<HB_DataManager>.Instance.boxTarget[i-5] + ")";
                             break;
                     }
@@ -466,7 +466,7 @@ namespace proSmallPusher
             int moneyVaule = (int) (money * 100);
             WeChatSingleton.Instance.WeChatTakeBonus(userId, moneyVaule, true, info =>
             {
-                if (info.code == 0)
+                if (info != null && info.code == 0)
                 {
                     LyGames.showToast("提现成功");
                     data.TotleRedMoney -= money;
@@ -505,7 +505,7 @@ namespace proSmallPusher
             data.withdrawCount++;
             m_imgObtained[_index].gameObject.SetActive(true);
             m_btnsWithdraw[_index].gameObject.SetActive(false);
-            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(TaskType.withdrawal);
+            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(DailyTaskType.Withdraw.ToInt());
             __UpdateTaskInfo();
             __TakeWithCheck();
         }
@@ -586,7 +586,7 @@ namespace proSmallPusher
 
                             Singleton<HB_DataManager>.Instance.SaveByJson();
                             __UpdateGridInfo();
-                            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(TaskType.coin_7);
+                            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(DailyTaskType.AddGrid.ToInt());
                             Singleton<HB_DataManager>.Instance.UpdateVedioData();
                         }
                     };
@@ -610,59 +610,7 @@ namespace proSmallPusher
         }
         public void UpdateWithdrawTaskDate(WithdrawTaskDateType type,int lv)
         {
-            for (int i = 0; i < data.withdrawTaskSchedule.Count; i++)
-            {
-                if ((int)type == data.withdrawTaskIndex[i])
-                {
-                    data.withdrawTaskSchedule[i]+=1;
-                }
-                switch (data.withdrawTaskIndex[i])
-                {
-                    case (int)WithdrawTaskType.passLevel:
-                        if (lv>= Singleton<HB_DataManager>.Instance.lvTarget[i])
-                        {
-                            data.withdrawTaskIndex[i] += 1;
-                            data.withdrawTaskSchedule[i] = 0;
-                        }
-                        break;
-                    case (int)WithdrawTaskType.loginDays:
-                        if (data.withdrawTaskSchedule[i]>= Singleton<HB_DataManager>.Instance.loadTarget[i])
-                        {
-                            data.withdrawTaskIndex[i] += 1;
-                            data.withdrawTaskSchedule[i] = 0;
-                        }
-                        break;
-                    case (int)WithdrawTaskType.VideoAdExposure:
-                        if (data.vedioCountAfter50>= Singleton<HB_DataManager>.Instance.vedioTarget[i])
-                        {
-                            data.withdrawTaskIndex[i] += 1;
-                            data.withdrawTaskSchedule[i] = 0;
-                        }
-                        break;
-                    case (int)WithdrawTaskType.PushBoxIntoHole:
-                        if (data.withdrawTaskSchedule[i]>= Singleton<HB_DataManager>.Instance.pushBoxTarget[i])
-                        {
-                            data.withdrawTaskIndex[i] += 1;
-                            data.withdrawTaskSchedule[i] = 0;
-                        }
-                        break;
-                    case (int)WithdrawTaskType.OnlineRedEnvelope:
-                        if (data.withdrawTaskSchedule[i]>= Singleton<HB_DataManager>.Instance.onlineRedEnvelopeTarget[i])
-                        {
-                            data.withdrawTaskIndex[i] += 1;
-                            data.withdrawTaskSchedule[i] = 0;
-                        }
-                        break;
-                    case (int)WithdrawTaskType.boxLottery:
-                        if (data.withdrawTaskSchedule[i]>= Singleton<HB_DataManager>.Instance.boxTarget[i])
-                        {
-                            data.withdrawTaskIndex[i] = 3;
-                            data.withdrawTaskSchedule[i] = 0;
-                        }
-                        break;
-                }
-            }
-            Singleton<HB_DataManager>.Instance.SaveByJson();
+            Singleton<HB_DataManager>.Instance.UpdateWithdrawTaskDate(type, lv);
         }
     }
 }

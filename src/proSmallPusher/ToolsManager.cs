@@ -243,7 +243,7 @@ namespace proSmallPusher
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public GameObject ResourcesLoad(string str, Vector3 pos, Quaternion rota, Transform parent)
+        public GameObject ResourcesLoad(string str, Vector3 pos, Quaternion rota, Transform parent = null)
         {
             return __ResourcesLoad(str, pos, rota, parent);
         }

@@ -379,7 +379,7 @@ namespace proSmallPusher
             var dif = RawImageList.Count - numStr.Length;
             if (dif >= 0)
             {
-                for (int i = 0; i < numStr.Length; i++)
+                for (int i = 0; i < RawImageList.Count; i++)
                 {
 
                     if (RawImageList.Count > (i + dif) && RawImageList[i + dif] != null)
@@ -388,8 +388,8 @@ namespace proSmallPusher
                         RawImageList[i + dif].gameObject.SetActive(true);
                         RawImageList[i + dif].texture = ToolsManager.Instance.ResourcesLoadTexture("Num/" + numStr[i]);
                     }
-                    // Hiding uses the loop index, so only the first numStr.Length leading slots
-                    // get hidden; with 5 slots and one digit, slots 1 to 3 keep their old state.
+                    // The loop runs over every slot: the check above takes only the digits, and
+                    // this hides every slot before the number.
                     if (i < dif)
                     {
 

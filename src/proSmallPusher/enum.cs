@@ -6,6 +6,7 @@ namespace proSmallPusher
     {
         Stop,
         Runtime,
+        Wating,
     }
     public enum MapState
     {

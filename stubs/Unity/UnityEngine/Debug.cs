@@ -1,0 +1,24 @@
+// Stands in for the engine's Debug log: each message is one line on standard output, marked with
+// its kind.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.Out.WriteLine("[log] " + message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.Out.WriteLine("[warning] " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Out.WriteLine("[error] " + message);
+        }
+    }
+}
