@@ -45,11 +45,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path) as T;
-        }
-
         static Object LoadFile(string file, string name)
         {
             byte[] bytes = File.ReadAllBytes(file);
@@ -408,18 +403,6 @@ namespace UnityEngine
             return values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Save();
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             object v;
@@ -427,17 +410,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            object v;
-            return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
         {
             Set(key, value);
         }

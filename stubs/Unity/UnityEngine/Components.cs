@@ -241,43 +241,18 @@ namespace UnityEngine
             }
             return any;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity);
-        }
     }
 
     public enum KeyCode
     {
         None,
         Escape,
-        Space,
-        Return,
-        Q,
-        A,
-        B,
-        C,
-        D,
-        E,
-        W,
-        S
-    }
-
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Q
     }
 
     public struct Touch
     {
         public int fingerId { get; internal set; }
-        public Vector2 position { get; internal set; }
-        public TouchPhase phase { get; internal set; }
     }
 
     public static class Input
@@ -301,19 +276,9 @@ namespace UnityEngine
             return s_up[button];
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return s_held[button];
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return s_keysDown.Contains(key);
-        }
-
-        public static int touchCount
-        {
-            get { return s_touching ? 1 : 0; }
         }
 
         public static Touch GetTouch(int index)
@@ -322,11 +287,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Index out of bounds.");
             }
-            Touch t = new Touch();
-            t.fingerId = 0;
-            t.position = mousePosition;
-            t.phase = s_down[0] ? TouchPhase.Began : s_up[0] ? TouchPhase.Ended : TouchPhase.Stationary;
-            return t;
+            return new Touch();
         }
 
         // The device: a finger goes down at a screen point, or comes up, for the next frame.

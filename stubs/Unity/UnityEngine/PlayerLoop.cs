@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static bool s_inFixed;
         internal static int s_frame;
         public static float fixedDeltaTime = 0.02f;
-        public static float timeScale = 1f;
 
         public static float deltaTime
         {

@@ -74,39 +74,9 @@ namespace UnityEngine
             // There is a single scene, so every object already lives as long as the run.
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Prefabs.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Prefabs.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Prefabs.Instantiate(original, null, true, position, rotation);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             return Prefabs.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
     }
 
@@ -173,11 +143,6 @@ namespace UnityEngine
         {
             get { return m_tag; }
             set { m_tag = value; }
-        }
-
-        public bool CompareTag(string t)
-        {
-            return m_tag == t;
         }
 
         public bool activeSelf
@@ -266,18 +231,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_components)
-            {
-                if (type.IsInstanceOfType(c) && !c.m_destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -289,24 +242,6 @@ namespace UnityEngine
                 }
             }
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T own = GetComponent<T>();
-            if (own != null)
-            {
-                return own;
-            }
-            foreach (Transform child in m_transform.m_children)
-            {
-                T found = child.m_gameObject.GetComponentInChildren<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
         }
 
         public T AddComponent<T>() where T : Component
@@ -337,11 +272,6 @@ namespace UnityEngine
                 }
             }
             return c;
-        }
-
-        public static GameObject Find(string path)
-        {
-            return PlayerLoop.FindPath(path);
         }
     }
 
@@ -374,16 +304,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return m_gameObject.GetComponentInChildren<T>();
         }
 
         internal Component CloneFor(GameObject owner)
@@ -525,11 +445,6 @@ namespace UnityEngine
         {
             PlayerLoop.StopCoroutines(this, null);
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class Transform : Component, IEnumerable
@@ -634,11 +549,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             return position + rotation * Vector3.Scale(lossyScale, p);
@@ -651,22 +561,9 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
-        }
-
         static float Div(float a, float b)
         {
             return b == 0 ? 0 : a / b;
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 d = worldPosition - position;
-            float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
-            float pitch = -Mathf.Atan2(d.y, Mathf.Sqrt(d.x * d.x + d.z * d.z)) * Mathf.Rad2Deg;
-            rotation = Quaternion.Euler(pitch, yaw, 0);
         }
 
         public void SetParent(Transform newParent)
@@ -732,15 +629,6 @@ namespace UnityEngine
         public int GetSiblingIndex()
         {
             return m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (m_parent != null)
-            {
-                m_parent.m_children.Remove(this);
-                m_parent.m_children.Add(this);
-            }
         }
 
         public IEnumerator GetEnumerator()
