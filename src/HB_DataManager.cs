@@ -199,7 +199,10 @@ public class HB_DataManager : Singleton<HB_DataManager>
     {
         double left = Math.Max(0, 100 - data.TotleRedMoney);
         double amount = Math.Round(times * 10.0 / (data.currentMoneyIndex + 1) * left / 100, 2);
-        return (float)Math.Min(Math.Max(amount, 0.01), left);
+        double share = Math.Min(Math.Max(amount, 0.01), left);
+        // The total is a double: a float short of the share would leave it a hair under 100.
+        float result = (float)share;
+        return result < share ? MathF.BitIncrement(result) : result;
     }
 
     /// <summary>

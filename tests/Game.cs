@@ -61,7 +61,7 @@ namespace SmallPusher.Tests
         }
 
         /// <summary>
-        /// What the game printed for the command at this index (0-based) of the last run.
+        /// What the game printed for the given occurrence of a command in a run's output.
         /// </summary>
         public static string After(string output, string command, int occurrence = 1)
         {
@@ -75,7 +75,7 @@ namespace SmallPusher.Tests
                 }
             }
             int from = at + command.Length + 3;
-            int end = output.IndexOf("\n> ", from, StringComparison.Ordinal);
+            int end = output.IndexOf("\n> ", from - 1, StringComparison.Ordinal);
             return end < 0 ? output.Substring(from) : output.Substring(from, end + 1 - from);
         }
     }

@@ -112,6 +112,7 @@ namespace proSmallPusher
 				data.currentMoneyIndex++;
 				data.TotleRedMoney = 0;
 			}
+			Singleton<HB_DataManager>.Instance.SaveByJson();
 		}
 
 		protected override void _RemoveAtAll()

@@ -157,12 +157,12 @@ namespace proSmallPusher
 
 			lygame.OnAdClosedCallback cb = (isReward) =>
 			{
+				m_btnOpneByAd.interactable = true;
 				if (isReward)
 				{
 					data.dayBoxCount -= 1;
 					m_aniSpecial.enabled = true;
 					m_aniSpecialMove.enabled = true;
-					m_btnOpneByAd.interactable = true;
 					m_panelBox.SetActive(false);
 					ToolsManager.Instance.DelayCall(1f, __PlayerAudio);
 					ToolsManager.Instance.DelayCall(3f, __PanelCol);
@@ -222,9 +222,9 @@ namespace proSmallPusher
 
 			lygame.OnAdClosedCallback cb = (isReward) =>
 			{
+				m_btnTriple.interactable = true;
 				if (isReward)
 				{
-					m_btnTriple.interactable = true;
 
 					data.cashCountByBox += __money * 2;
 					m_txtCashCount.text = (__money * 3).ToString("0.00") + "元";

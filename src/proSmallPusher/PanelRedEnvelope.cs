@@ -270,6 +270,7 @@ namespace proSmallPusher
                 data.currentMoneyIndex++;
                 data.TotleRedMoney = 0;
             }
+            HB_DataManager.Instance.SaveByJson();
         }
         #endregion
         #endregion
