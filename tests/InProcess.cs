@@ -14,11 +14,14 @@ namespace SmallPusher.Tests
     {
         public readonly string Save = Path.Combine(Path.GetTempPath(), "smallpusher-" + Guid.NewGuid().ToString("N"));
         public readonly MainMono Main;
+        // WeChatSingleton reads its server's address once: the in-process game's server listens here.
+        public readonly int ServerPort = GameServerProcess.FreePort();
 
         public InProcessGame()
         {
             Directory.CreateDirectory(Save);
             Environment.SetEnvironmentVariable("SMALLPUSHER_SAVE", Save);
+            Environment.SetEnvironmentVariable("SMALLPUSHER_SERVER", "http://127.0.0.1:" + ServerPort);
             Main = Program.Build();
             Device.Wait(0.5f);
         }

@@ -1,6 +1,8 @@
 // Stands in for the engine's web requests: WWW and UnityEngine.Networking.UnityWebRequest with its
 // handlers. Each request runs at once on a background task over real HTTP (HttpClient) or, for
-// WWW, file:// URLs read from disk; a coroutine waiting on it resumes once the task is done.
+// WWW, file:// URLs read from disk. The simulated clock stands still while a request is on its
+// way: asking whether it is done waits for the answer (10 s at most), so a coroutine waiting on it
+// resumes on the next frame, however fast the frames run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +28,7 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return m_task.IsCompleted; } }
+        public bool isDone { get { return m_task.Wait(11000); } }
         public override bool keepWaiting { get { return !isDone; } }
 
         // Null on success; the reason when the file is missing, the host cannot be reached or
@@ -135,7 +137,7 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get { return responseCode >= 400; } }
         public long responseCode { get; private set; }
-        public bool isDone { get { return m_task != null && m_task.IsCompleted; } }
+        public bool isDone { get { return m_task != null && m_task.Wait(11000); } }
 
         // Content-Type goes on the body, the others on the request.
         public void SetRequestHeader(string name, string value)
