@@ -64,6 +64,10 @@ namespace proSmallPusher
         /// </summary>
         public void AnimSetToPos(Vector3 pos, float time, Vector3 rota, Action callback)
         {
+            if (m_rotaTween != null)
+            {
+                m_rotaTween.Pause();
+            }
             m_rotaTween = Camera.main.transform.DORotate(rota, time);
             __AnimSetToPos(pos, time, callback);
         }
@@ -102,8 +106,14 @@ namespace proSmallPusher
             return Camera.main.transform.position;
         }
 
+        // A new move replaces one still running, so the old one neither pulls the camera back
+        // nor calls back.
         void __AnimSetToPos(Vector3 pos, float time, Action callback)
         {
+            if (m_moveTween != null)
+            {
+                m_moveTween.Pause();
+            }
             m_moveTween = Camera.main.transform.DOMove(pos, time).OnComplete(() =>
             {
                 if (callback != null)
