@@ -74,7 +74,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        public Color color = Color.white;
     }
 
     public class Selectable : MonoBehaviour

@@ -56,8 +56,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -425,7 +423,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1f;
         bool m_playing;
         float m_startTime;
 

@@ -11,11 +11,6 @@ namespace UnityEngine
             Console.Out.WriteLine("[log] " + message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.Out.WriteLine("[warning] " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.Out.WriteLine("[error] " + message);

@@ -23,10 +23,6 @@ namespace UnityEngine
             get { return s_frame / 60f; }
         }
 
-        public static int frameCount
-        {
-            get { return s_frame; }
-        }
     }
 
     public static class PlayerLoop

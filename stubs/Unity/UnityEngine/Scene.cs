@@ -342,10 +342,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return m_enabled && m_gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour

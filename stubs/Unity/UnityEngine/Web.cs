@@ -120,14 +120,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(url, "GET") { downloadHandler = new DownloadHandlerBuffer() };
         }
 
-        // The string goes as the body, UTF-8, typed as a form.
-        public static UnityWebRequest Post(string url, string postData)
-        {
-            UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? ""));
-            upload.contentType = "application/x-www-form-urlencoded";
-            return new UnityWebRequest(url, "POST") { uploadHandler = upload, downloadHandler = new DownloadHandlerBuffer() };
-        }
-
         public string url { get; set; }
         public string method { get; set; }
         public UploadHandler uploadHandler { get; set; }
