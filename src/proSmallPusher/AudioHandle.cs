@@ -13,10 +13,6 @@ namespace proSmallPusher
     {
         MainMono Com;
         List<AudioSource> m_listFront;
-        /// <summary>
-        /// Clips by path, loaded once, so StopIndex finds a clip by the same object it played.
-        /// </summary>
-        Dictionary<string, AudioClip> m_dicClip;
 
         public void SetCom(MainMono com)
         {
@@ -67,7 +63,6 @@ namespace proSmallPusher
 
         void __Init()
         {
-            m_dicClip = new Dictionary<string, AudioClip>();
             m_listFront = new List<AudioSource>()
             {
                 Com.m_auFront, Com.m_auFront2, Com.m_auFront3, Com.m_auFront4, Com.m_auFront5,
@@ -88,13 +83,10 @@ namespace proSmallPusher
             return PlayerPrefs.GetString("FMouseSwitch") != "false";
         }
 
+        // Resources hands back the same clip for a path, so StopIndex finds the clip it played.
         AudioClip __LoadClip(string path)
         {
-            if (!m_dicClip.ContainsKey(path))
-            {
-                m_dicClip.Add(path, Resources.Load(path) as AudioClip);
-            }
-            return m_dicClip[path];
+            return Resources.Load(path) as AudioClip;
         }
 
         void __PlayBGIndex(int index)
