@@ -141,20 +141,25 @@ namespace SmallPusher.Tests
         {
             Game game = new Game().With("HB_JsonData.json", "{\"gridSchedule\":2,\"cashIndex\":3,\"isNewUser\":false,\"dayLoadDate\":" + Today + ",\"signDate\":" + Today + "}");
             string add = "click " + Grid + "/btnAdd";
-            string output = game.Run(Open, add, add, add, "tree " + Grid, add, add, add, add, add, "tree " + Grid, add, "click " + Grid + "/btnWithdraw");
+            game.Settings["SMALLPUSHER_AD"] = "skipped";
+            string skipped = game.Run(Open, add, add, add, add, add, "tree " + Grid);
+            game.Settings.Remove("SMALLPUSHER_AD");
+            string output = game.Run(Open, add, add, add, add, add, "tree " + Grid, add, "click " + Grid + "/btnWithdraw");
 
-            Assert.DoesNotContain("[ad]", Game.After(output, add, 3));
-            Assert.Contains("btnAdd [button]\n    adImg\n", Game.After(output, "tree " + Grid));
-            Assert.Contains("sld [fill 0.50]", Game.After(output, "tree " + Grid));
-            Assert.Contains("[ad] reward_video shown, rewarded", Game.After(output, add, 8));
-            string full = Game.After(output, "tree " + Grid, 2);
+            Assert.DoesNotContain("[ad]", Game.After(skipped, add, 3));
+            Assert.Contains("[ad] reward_video shown, skipped", Game.After(skipped, add, 5));
+            Assert.Contains("btnAdd [button]\n    adImg\n", Game.After(skipped, "tree " + Grid));
+            Assert.Contains("sld [fill 0.50]", Game.After(skipped, "tree " + Grid));
+            Assert.Contains("[ad] reward_video shown, rewarded", Game.After(output, add, 5));
+            string full = Game.After(output, "tree " + Grid);
             Assert.Contains("imgbg\n    Text \"¥5.00\"\n  hbImg\n    Text \"3元\"\n  img\n    sld [fill 0.00]\n", full);
-            Assert.Contains("[toast] 今日加格子次数已用完", Game.After(output, add, 9));
+            Assert.Contains("[toast] 今日加格子次数已用完", Game.After(output, add, 6));
             Assert.Contains("[toast] 现金余额不足!", output);
             HB_JsonData data = Saved(game);
             Assert.Equal(0, data.freeCountByAddGrid);
             Assert.Equal(0, data.AddGridChance);
             Assert.Equal(5.0, data.cashCountByAddGrid);
+            Assert.Equal(5, data.vedioCountAfter50);
         }
 
         [Fact]

@@ -572,9 +572,9 @@ namespace proSmallPusher
                     };
                     OnAdClosedCallback onAdClos = (isReward) =>
                     {
+                        m_btnAddGrid.interactable = true;
                         if (isReward)
                         {
-                            m_btnAddGrid.interactable = true;
                             data.gridSchedule++;
                             data.AddGridChance--;
                             if (data.gridSchedule >= 10)
