@@ -169,6 +169,19 @@ namespace SmallPusher.Tests
         }
 
         [Fact]
+        public void LevelsPastTheDesignsLoadPlaceholderMapsAndLevelsAbove199LoopBack()
+        {
+            Game game = Returning(11);
+            string output = game.Run("tap Map12(Clone)/SinglePush1/ClickPoint", "wait 4.5", "click Canvas/Normal/PanelWin(Clone)/btnNext", "wait 2.1", "tree");
+            Assert.Contains("[log] 胜利", output);
+            Assert.Contains("Map13(Clone)\n  Ground\n  SinglePush1", Game.After(output, "tree"));
+            Assert.Contains("Text \"13\"", Game.After(output, "tree"));
+            Assert.Equal(12, Saved(game, "PlayerPrefs.json", "CurLevel"));
+
+            Assert.Contains("Map100(Clone)", Game.After(Returning(250).Run("tree"), "tree"));
+        }
+
+        [Fact]
         public void Map3IsLostAndRestartsAfterTwoSecondsOrOnTheButton()
         {
             string output = Returning(2).Run(

@@ -75,10 +75,13 @@ namespace UnityEngine
 
         /// <summary>
         /// One GameObject a line, two spaces of indent a level: name, component type names,
-        /// `inactive`, tag=, pos=, rot=, scale= and any component's public field as key=value.
+        /// `inactive`, tag=, pos=, rot=, scale=, children= (copies of the root's children of
+        /// another prefab in Resources, as Unity nests prefabs) and any component's public field
+        /// as key=value.
         /// </summary>
         internal static GameObject Parse(string name, string[] lines)
         {
+            bool outer = s_buildingAsset;
             s_buildingAsset = true;
             try
             {
@@ -141,7 +144,7 @@ namespace UnityEngine
             }
             finally
             {
-                s_buildingAsset = false;
+                s_buildingAsset = outer;
             }
         }
 
@@ -187,6 +190,17 @@ namespace UnityEngine
                     return;
                 case "scale":
                     go.m_transform.localScale = (Vector3)Convert(value, typeof(Vector3));
+                    return;
+                case "children":
+                    GameObject nested = (GameObject)Resources.Load(value);
+                    if (nested == null)
+                    {
+                        throw new InvalidDataException("prefab: no prefab " + value + " for " + go.name);
+                    }
+                    foreach (Transform child in nested.m_transform.m_children)
+                    {
+                        Clone(child.m_gameObject, new Dictionary<Object, Object>()).m_transform.SetParent(go.m_transform, false);
+                    }
                     return;
             }
             foreach (Component c in go.m_components)
