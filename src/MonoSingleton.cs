@@ -25,14 +25,14 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
         {
 
             // Reading Instance before any Awake creates a new GameObject with T, so the first
-            // access has to happen where creating objects is allowed.
+            // access has to happen where creating objects is allowed. Adding T runs its Awake,
+            // which claims the slot and calls Init.
             if (_instance == null)
             {
                 lock (_sysLock)
                 {
                     _instance = new GameObject(_name, typeof(T)).GetComponent<T>();
                     _instance.name = string.Format("[{0}]", typeof(T));
-                    _instance.Init();
                 }
             }
 
@@ -60,7 +60,7 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 
     void OnDestroy()
     {
-        if (_instance != null)
+        if (_instance == this)
         {
             UnInit();
             _instance = null;

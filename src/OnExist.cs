@@ -120,7 +120,7 @@ public class OnExist : MonoSingleton<OnExist>
             // A 50 ms gap between icons makes them fly off one after another.
             yield return new WaitForSeconds(1f / 20f);
         }
-        StopCoroutine("InitCoin");
+        yield break;
     }
 
     protected override void Init()

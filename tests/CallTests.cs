@@ -259,6 +259,11 @@ namespace SmallPusher.Tests
             Tools.RemoveAllDelay();
             Device.Wait(0.5f);
             Assert.Equal(0, removed);
+
+            // A delay's own callback may clear every delay and set a new one.
+            Tools.DelayCall(0.1f, () => { Tools.RemoveAllDelay(); Tools.DelayCall(0.1f, () => fired++); });
+            Device.Wait(0.5f);
+            Assert.Equal(2, fired);
         }
 
         [Fact]

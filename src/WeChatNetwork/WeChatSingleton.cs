@@ -142,12 +142,19 @@ namespace WeChatNetwork
 
 		private WeChatStruct __WeChatCallBackHandle(string str)
 		{
-			return JsonMapper.ToObject<WeChatStruct>(str);
+			try
+			{
+				return JsonMapper.ToObject<WeChatStruct>(str);
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
 		}
 
 		private WeChatStruct __WeChatLoginCallBackHandle(string str)
 		{
-			WeChatStruct result = JsonMapper.ToObject<WeChatStruct>(str);
+			WeChatStruct result = __WeChatCallBackHandle(str);
 			if (result != null)
 			{
 				if (result.code == 0)
@@ -176,7 +183,7 @@ namespace WeChatNetwork
 
 		private WeChatStruct __WeChatTakeBonusCallBackHandle(string str)
 		{
-			WeChatStruct result = JsonMapper.ToObject<WeChatStruct>(str);
+			WeChatStruct result = __WeChatCallBackHandle(str);
 			if (result != null)
 			{
 				if (result.code == 0)

@@ -566,11 +566,11 @@ namespace proSmallPusher
             if (face == Face.Up)
             {
                 pos.z++;
-                // Any running slide is paused before the new tween replaces the handle, so two
+                // Any running slide is killed before the new tween replaces the handle, so two
                 // tweens never drive the same crate at once.
                 if(cur.m_tw != null)
                 {
-                    cur.m_tw.Pause();
+                    cur.m_tw.Kill();
                 }
 
                 cur.m_tw = cur.m_tran.DOMove(pos, time).OnComplete(()=> 
@@ -594,7 +594,7 @@ namespace proSmallPusher
                 pos.z--;
                 if (cur.m_tw != null)
                 {
-                    cur.m_tw.Pause();
+                    cur.m_tw.Kill();
                 }
                 cur.m_tw = cur.m_tran.DOMove(pos, time).OnComplete(() =>
                 {
@@ -613,7 +613,7 @@ namespace proSmallPusher
                 pos.x--;
                 if (cur.m_tw != null)
                 {
-                    cur.m_tw.Pause();
+                    cur.m_tw.Kill();
                 }
                 cur.m_tw = cur.m_tran.DOMove(pos, time).OnComplete(() =>
                 {
@@ -632,7 +632,7 @@ namespace proSmallPusher
                 pos.x++;
                 if (cur.m_tw != null)
                 {
-                    cur.m_tw.Pause();
+                    cur.m_tw.Kill();
                 }
                 cur.m_tw = cur.m_tran.DOMove(pos, time).OnComplete(() =>
                 {
@@ -664,7 +664,7 @@ namespace proSmallPusher
                         if (!item.m_inBand)
                         {
                             Vector3 s = item.m_tran.position;
-                            s = new Vector3((int)s.x, (int)s.y, (int)s.z);
+                            s = new Vector3(Mathf.Round(s.x), Mathf.Round(s.y), Mathf.Round(s.z));
                             item.m_tran.position = s;
                             __PushMove(item, face, time);
                         }

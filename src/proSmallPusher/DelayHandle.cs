@@ -49,27 +49,28 @@ namespace proSmallPusher
                     m_list[i].delayTime -= UnityEngine.Time.deltaTime;
                     if (m_list[i].delayTime <= 0 && m_list[i].callback != null)
                     {
-                        m_list[i].callback();
+                        Action callback = m_list[i].callback;
                         // The slot is nulled rather than removed so the indices stay valid for the
-                        // rest of this loop; the removal happens below.
+                        // rest of this loop; the removal happens below. It is done before the
+                        // callback, which may remove or add timers.
                         m_list[i] = null;
                         if (m_listDelete == null)
                         {
                             m_listDelete = new List<int>();
                         }
                         m_listDelete.Add(i);
+                        callback();
                     }
                 }
             }
 
             if (m_listDelete != null)
             {
-                // Indices were recorded in ascending order, so removing from the last one down
-                // keeps the earlier ones valid. For example, with [1, 3], index 3 goes first, then
-                // 1.
+                // One nulled slot is removed for each recorded index. A callback may have removed
+                // timers before a slot, so the slots are found by their null, not by the index.
                 for (int i = m_listDelete.Count - 1; i >= 0; i--)
                 {
-                    m_list.RemoveAt(m_listDelete[i]);
+                    m_list.Remove(null);
                     if (i == 0)
                     {
                         m_listDelete = null;

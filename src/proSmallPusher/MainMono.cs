@@ -216,12 +216,12 @@ namespace proSmallPusher
             {
                 yield return www;
 
-                // On error the callback is never invoked, so a caller waiting on it gets no
-                // signal.
+                // On error the callback gets null, so a caller waiting on it learns of the failure.
                 if (www.error != null)
                 {
                     if (callback != null)
                     {
+                        callback(null);
                     }
                 }
                 else if (www.isDone)
@@ -241,7 +241,7 @@ namespace proSmallPusher
             {
                 yield return www.Send();
 
-                if (www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     Debug.Log(www.error);
                 }

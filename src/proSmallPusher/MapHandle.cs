@@ -328,9 +328,9 @@ namespace proSmallPusher
             MainManager.Instance.WinHandle();
         }
         /// <summary>
-        /// Each early return means the level is still playable; failure is declared only when
-        /// nothing is active, no box is on a band, no producer has stock, and every pusher reports
-        /// that it cannot move.
+        /// Each early return means the level is still playable or won; failure is declared only when
+        /// a box is still active, no box is on a band, no producer has stock, and every pusher
+        /// reports that it cannot move.
         /// </summary>
         private void __CheckFail()
         {

@@ -104,8 +104,8 @@ namespace proSmallPusher
         void __EtnerUICheck()
         {
             // Input.GetTouch(0) throws when there is no touch, as with a mouse click in the
-            // editor.
-            var pointId = Input.GetTouch(0).fingerId;
+            // editor, which is the pointer -1.
+            var pointId = Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1;
             m_isEnterUI = EventSystem.current.IsPointerOverGameObject(pointId);
         }
 

@@ -30,6 +30,7 @@ public class PanelFail : BasePanel
     {
         base._AddEvent();
         m_btnRestart.onClick.AddListener(__RestartGame);
+        m_btnBack.onClick.AddListener(__BackHome);
     }
 
     /// <summary>

@@ -89,11 +89,12 @@ namespace proSmallPusher
         }
 
         /// <summary>
-        /// Only yaw values of exactly 0, 90, 180 or 270 are mapped; any other angle counts as Left.
+        /// The yaw is rounded to whole degrees; 0, 90, 180 and 270 are mapped, any other angle counts
+        /// as Left.
         /// </summary>
         Face __CountFace(Transform tran)
         {
-            var step = tran.rotation.eulerAngles.y;
+            var step = Mathf.Round(tran.rotation.eulerAngles.y);
             if(step == 0)
             {
                 return Face.Left;

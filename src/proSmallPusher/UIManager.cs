@@ -348,8 +348,8 @@ namespace proSmallPusher
         {
             float time = UnityEngine.Random.Range(0.05f, 0.08f);
 
-            // Fetched but unused; it still throws if PanelGame is not open.
-            var startImg = GetPanel<PanelGame>().hbImg;
+            // Fetched but unused; null when PanelGame is not open.
+            var startImg = GetPanel<PanelGame>()?.hbImg;
             var spawn = PoolManager.Pools["UIPool"].Spawn("hbImg");
             // Random offset within a 0.5-unit radius on X/Y only; Z stays at the start position.
             var x = UnityEngine.Random.insideUnitCircle*0.5f;

@@ -112,7 +112,7 @@ namespace DG.Tweening
         /// <summary>
         /// Removes the tween without completing it.
         /// </summary>
-        internal void Kill()
+        public void Kill()
         {
             m_killed = true;
             TweenRunner.Remove(this);

@@ -279,6 +279,11 @@ namespace UnityEngine
             return s_keysDown.Contains(key);
         }
 
+        public static int touchCount
+        {
+            get { return s_touching ? 1 : 0; }
+        }
+
         public static Touch GetTouch(int index)
         {
             if (index != 0 || !s_touching)
