@@ -64,7 +64,7 @@ public class OnExist : MonoSingleton<OnExist>
                 }
             }
             // This runs every minute, whether or not a box was added.
-            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(0);
+            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(DailyTaskType.OnlineMinutes.ToInt());
         }
     }
 

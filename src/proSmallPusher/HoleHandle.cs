@@ -84,7 +84,7 @@ namespace proSmallPusher
                             ToolsManager.Instance.ShowEffect("yan", efPos, Vector3.zero, 3f);
                             ToolsManager.Instance.ShowEffect("caidai_normal", efPos, Vector3.zero, 3f);
 
-                            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(3);//通关次数
+                            Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(DailyTaskType.PushBoxIntoHole.ToInt());
                             Singleton<HB_DataManager>.Instance.UpdateWithdrawTaskDate(WithdrawTaskDateType.PushBoxIntoHole);//推入第一个箱子
                         });
                         box.m_tw = tw;

@@ -114,7 +114,7 @@ namespace proSmallPusher {
                 Animator anima = m_myGo.transform.Find("btns").GetChild(i).GetComponent<Animator>();
                 m_animaBtns.Add(anima);
             }
-            lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[0]);
+            lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[(int)AD.Banner]);
 
             m_panel.AddComponent<FitSafeArea>();
             m_txtTotleMoney.text = data.TotleRedMoney.ToString("0.00") + "%";

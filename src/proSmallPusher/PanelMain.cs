@@ -87,7 +87,7 @@ namespace proSmallPusher
             __UpdateMoneyTxt();
             __UpdateBtnsInfo();
             __UpdateTaskInfo();
-            lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[0]);
+            lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[(int)AD.Banner]);
             m_panel.AddComponent<FitSafeArea>();
         }
         protected override void _AddEvent()

@@ -81,7 +81,7 @@ namespace proSmallPusher
 				}
 			};
 
-			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[3], cb1, cb);
+			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[(int)AD.RewardEnvelope], cb1, cb);
 		}
 
 		/// <summary>

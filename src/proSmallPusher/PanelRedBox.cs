@@ -185,7 +185,7 @@ namespace proSmallPusher
 					m_objSpecialLight.SetActive(false);
 				}
 			};
-			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[2], cb1, cb);
+			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[(int)AD.RewardVideo], cb1, cb);
 		}
 
 		//开启提示按钮
@@ -236,7 +236,7 @@ namespace proSmallPusher
 					m_btnTriple.gameObject.SetActive(false);
 				}
 			};
-			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[2], cb1, cb);
+			lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[(int)AD.RewardVideo], cb1, cb);
 		}
 
 		//领取按钮回调

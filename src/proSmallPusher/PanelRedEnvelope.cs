@@ -124,7 +124,7 @@ namespace proSmallPusher
                 {
                     data.closePageCount = 0;
                 }
-                HB_DataManager.Instance.UpdateDailyTaskData(1);
+                HB_DataManager.Instance.UpdateDailyTaskData(DailyTaskType.OpenRedEnvelope.ToInt());
                 return;
             }
             // The ad-open callback only reports failure. The envelope opens only in onClose, and
@@ -149,11 +149,11 @@ namespace proSmallPusher
                     {
                         data.closePageCount = 0;
                     }
-                    HB_DataManager.Instance.UpdateDailyTaskData(1);
+                    HB_DataManager.Instance.UpdateDailyTaskData(DailyTaskType.OpenRedEnvelope.ToInt());
                     HB_DataManager.Instance.UpdateVedioData();
                 }
             };
-            LyAds.openAd(Const.Instance.AdList[3], onOpen, onClose);
+            LyAds.openAd(Const.Instance.AdList[(int)AD.RewardEnvelope], onOpen, onClose);
         }
 
         #endregion
@@ -188,11 +188,11 @@ namespace proSmallPusher
                     m_flCur = m_flCur * 2;
                     __SaveTotleMoney();
                     #region 更新任务
-                    HB_DataManager.Instance.UpdateDailyTaskData(11);
+                    HB_DataManager.Instance.UpdateDailyTaskData(DailyTaskType.TripleRedEnvelope.ToInt());
                     #endregion
                 }
             };
-            LyAds.openAd(Const.Instance.AdList[3], onOpen, onClose);
+            LyAds.openAd(Const.Instance.AdList[(int)AD.RewardEnvelope], onOpen, onClose);
 
         }
         #endregion
@@ -217,7 +217,7 @@ namespace proSmallPusher
             {
                 data.closePageCount = 0;
             }
-            HB_DataManager.Instance.UpdateDailyTaskData(1);
+            HB_DataManager.Instance.UpdateDailyTaskData(DailyTaskType.OpenRedEnvelope.ToInt());
             UIManager.Instance.UpdateMoneyTxt();
         }
         #endregion
@@ -232,7 +232,7 @@ namespace proSmallPusher
             data.closePageCount += 1; ;
             if (data.closePageCount % 2 == 0)
             {
-                lygame.LyAds.openAd(Const.Instance.AdList[1]);
+                lygame.LyAds.openAd(Const.Instance.AdList[(int)AD.Interstitial]);
             }
             UIManager.Instance.HidePanel<PanelRedEnvelope>();
             __CheckMoneySchedule();

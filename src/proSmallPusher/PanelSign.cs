@@ -125,10 +125,10 @@ namespace proSmallPusher
                             signBtn.interactable = false;
 
                             HB_DataManager.Instance.UpdateVedioData();
-                            HB_DataManager.Instance.UpdateDailyTaskData(6);
+                            HB_DataManager.Instance.UpdateDailyTaskData(DailyTaskType.Sign.ToInt());
                         }
                     };
-                    LyAds.openAd(Const.Instance.AdList[3], onOpen, onClose);
+                    LyAds.openAd(Const.Instance.AdList[(int)AD.RewardEnvelope], onOpen, onClose);
 
                 }
             }

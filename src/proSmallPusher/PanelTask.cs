@@ -153,7 +153,7 @@ namespace proSmallPusher
                         __UpdateInfo();
                     }
                 };
-                LyAds.openAd(Const.Instance.AdList[2], onOpen, onClose);
+                LyAds.openAd(Const.Instance.AdList[(int)AD.RewardVideo], onOpen, onClose);
             }
         }
 

@@ -43,7 +43,7 @@ namespace proSmallPusher
                 ToolsManager.Instance.PlayAudio(0, false);
                 UIManager.Instance.HidePanel<PanelWin>();
                 UIManager.Instance.ShowPanel<PanelGame>(panelLevel.Normal);
-                Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(2); 
+                Singleton<HB_DataManager>.Instance.UpdateDailyTaskData(DailyTaskType.PassLevel.ToInt());
                 MainManager.Instance.EnterNext();
             }
         }

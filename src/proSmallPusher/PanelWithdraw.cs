@@ -590,7 +590,7 @@ namespace proSmallPusher
                             Singleton<HB_DataManager>.Instance.UpdateVedioData();
                         }
                     };
-                    LyAds.openAd(Singleton<Const>.Instance.AdList[2], onAdOpenResult, onAdClos);
+                    LyAds.openAd(Singleton<Const>.Instance.AdList[(int)AD.RewardVideo], onAdOpenResult, onAdClos);
                 }
                 else
                 {
