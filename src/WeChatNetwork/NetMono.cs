@@ -12,7 +12,7 @@ namespace WeChatNetwork
     /// </summary>
     public class NetMono : MonoBehaviour
     {
-        public void IGetDataCoroutine(string url, Action<string> callback)
+        public void GetDataCoroutine(string url, Action<string> callback)
         {
             StartCoroutine(__GetData(url, callback));
         }

@@ -77,7 +77,7 @@ namespace WeChatNetwork
 			if (mono != null)
 			{
 				string url = m_Path + "/login/get_wx_login_user_msg?user_id=" + user_id;
-				mono.IGetDataCoroutine(url, (Json) =>
+				mono.GetDataCoroutine(url, (Json) =>
 				{
 					WeChatStruct result = __WeChatLoginCallBackHandle(Json);
 					if (callback != null)
@@ -120,7 +120,7 @@ namespace WeChatNetwork
 			if (mono != null)
 			{
 				string url = m_Path + "/api/wechat/take_bonus/delete?userId=" + user_id;
-				mono.IGetDataCoroutine(url, (Json) =>
+				mono.GetDataCoroutine(url, (Json) =>
 				{
 					WeChatStruct result = __WeChatCallBackHandle(Json);
 					if (callback != null)

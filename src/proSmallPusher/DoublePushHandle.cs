@@ -72,18 +72,18 @@ namespace proSmallPusher
         {
             Texture btnTexture = ToolsManager.Instance.ResourcesLoadTexture("PushBtn/"+type.ToString());
             Texture tex = ToolsManager.Instance.ResourcesLoadTexture("Push/" + type.ToString());
-            Texture texBlue = ToolsManager.Instance.ResourcesLoadTexture("PushDouble/"+type.ToString());
+            Texture texDouble = ToolsManager.Instance.ResourcesLoadTexture("PushDouble/"+type.ToString());
             Texture texPillar = ToolsManager.Instance.ResourcesLoadTexture("Pillar/"+type.ToString());
 
             m_matBtn.SetTexture("_MainTex", btnTexture);
             
-            m_matUp1.SetTexture("_MainTex", texBlue);
+            m_matUp1.SetTexture("_MainTex", texDouble);
             m_matUp2.SetTexture("_MainTex", texPillar);
             m_matUp3.SetTexture("_MainTex", texPillar);
             m_matUp4.SetTexture("_MainTex", texPillar);
             m_matUp5.SetTexture("_MainTex", texPillar);
 
-            m_matLow1.SetTexture("_MainTex", texBlue);
+            m_matLow1.SetTexture("_MainTex", texDouble);
             m_matLow2.SetTexture("_MainTex", texPillar);
             m_matLow3.SetTexture("_MainTex", texPillar);
             m_matLow4.SetTexture("_MainTex", texPillar);

@@ -94,9 +94,9 @@ namespace proSmallPusher
         /// <summary>
         /// Sets the first counter in memory without saving it.
         /// </summary>
-        void __SetKey(int key)
+        void __SetParameter1(int parameter1)
         {
-            m_myParameter1 = key;
+            m_myParameter1 = parameter1;
         }
         void __SetParameter2(int Parameter2)
         {

@@ -19,7 +19,7 @@ namespace proSmallPusher
         private MousePosHandle Mph;
         public CustomsHandle CH;
         public MapHandle MH;
-        public GameState ss;
+        public GameState m_state;
         public GameState MapState;
         public bool m_skillTips;
         public int BoxFaying;
@@ -94,11 +94,11 @@ namespace proSmallPusher
         public GameState State
         {
             set{
-                ss = value;
+                m_state = value;
 
             }
             get {
-                return ss;
+                return m_state;
             }
         }
         #endregion

@@ -51,7 +51,7 @@ namespace proSmallPusher
         }
 
         public void ReadNetImage2(string pathf, Vector2 size, RawImage raw) {
-            StartCoroutine(GetText(pathf,size, raw));
+            StartCoroutine(GetTexture(pathf,size, raw));
         }
 
         // Use this for initialization
@@ -176,7 +176,7 @@ namespace proSmallPusher
             StartCoroutine(LoadImage(pathf, raw));
         }
 
-        public IEnumerator LoadImage(string path, RawImage callback)
+        public IEnumerator LoadImage(string path, RawImage raw)
         {
             using (WWW www = new WWW(path))
             {
@@ -185,25 +185,25 @@ namespace proSmallPusher
                 // instead.
                 if (www.error != null)
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
                         Texture tex = Resources.Load("Default/6666667") as Texture;
-                        callback.texture = tex;
+                        raw.texture = tex;
                     }
                 }
                 else if (www.isDone)
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
-                        callback.texture = www.texture as Texture;
+                        raw.texture = www.texture as Texture;
                     }
                 }
                 else
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
                         Texture tex = Resources.Load("Default/6666667") as Texture;
-                        callback.texture = tex;
+                        raw.texture = tex;
                     }
                 }
             }
@@ -235,7 +235,7 @@ namespace proSmallPusher
             }
         }
 
-        private IEnumerator GetText(string pathf, Vector2 size, RawImage raw)
+        private IEnumerator GetTexture(string pathf, Vector2 size, RawImage raw)
         {
             using (UnityWebRequest www = UnityWebRequest.Get(pathf))
             {

@@ -35,15 +35,15 @@ namespace proSmallPusher
             m_btnClose.onClick.AddListener(__OnClick);
             // Listeners are added after _OnInit sets isOn, so restoring the saved state does not
             // run these handlers.
-            m_togSouce.onValueChanged.AddListener(__Tog1Change1);
-            m_togSouceBg.onValueChanged.AddListener(__Tog1Change2);
+            m_togSouce.onValueChanged.AddListener(__SoundToggleChange);
+            m_togSouceBg.onValueChanged.AddListener(__BgSoundToggleChange);
         }
 
         /// <summary>
         /// Sound-effect toggle: saves the choice and moves the knob to x 62 when on or x -60 when
         /// off.
         /// </summary>
-        private void __Tog1Change1(bool bo)
+        private void __SoundToggleChange(bool bo)
         {
             Debug.Log("A开关:" + bo);
             ToolsManager.Instance.PlayAudio(0, false);
@@ -60,7 +60,7 @@ namespace proSmallPusher
         /// <summary>
         /// Background-music toggle: same knob positions and saving as the sound-effect toggle.
         /// </summary>
-        private void __Tog1Change2(bool bo)
+        private void __BgSoundToggleChange(bool bo)
         {
             Debug.Log("B开关:" + bo);
             ToolsManager.Instance.PlayAudio(0, false);

@@ -431,9 +431,9 @@ namespace proSmallPusher
             }
         }
         // 成功后登录服务器
-        private void __UsedOpenId2Server(int index)
+        private void __UsedOpenId2Server(int openId)
         {
-            WeChatSingleton.Instance.WeChatLogin(index.ToString(), info =>
+            WeChatSingleton.Instance.WeChatLogin(openId.ToString(), info =>
             {
                 if (info != null)
                 {
@@ -445,7 +445,7 @@ namespace proSmallPusher
                     }
                     if (info.code == 0)
                     {
-                        __ServerTakeBonus(index);
+                        __ServerTakeBonus(openId);
                     }
                     else
                     {

@@ -35,12 +35,12 @@ namespace proSmallPusher
 
         Texture2D __SavePictrue(int index)
         {
-            RenderTexture mycamera = Com.m_renGet;
+            RenderTexture renderTexture = Com.m_renGet;
             // ReadPixels copies from RenderTexture.active, so the source must be made active
             // first.
-            RenderTexture.active = mycamera;
-            Texture2D tex = new Texture2D(mycamera.width, mycamera.height,TextureFormat.RGB24, false);
-            tex.ReadPixels(new Rect(0, 0, mycamera.width, mycamera.height), 0, 0);
+            RenderTexture.active = renderTexture;
+            Texture2D tex = new Texture2D(renderTexture.width, renderTexture.height,TextureFormat.RGB24, false);
+            tex.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
             tex.Apply();
             // The bytes are PNG-encoded even though the file ends in .jpg. Unity's image loading
             // detects the format from the content.
@@ -54,10 +54,10 @@ namespace proSmallPusher
 
         Texture2D __SaveWinPictrue()
         {
-            RenderTexture mycamera = Com.m_renWin;
-            RenderTexture.active = mycamera;
-            Texture2D tex = new Texture2D(mycamera.width, mycamera.height, TextureFormat.RGB24, false);
-            tex.ReadPixels(new Rect(0, 0, mycamera.width, mycamera.height), 0, 0);
+            RenderTexture renderTexture = Com.m_renWin;
+            RenderTexture.active = renderTexture;
+            Texture2D tex = new Texture2D(renderTexture.width, renderTexture.height, TextureFormat.RGB24, false);
+            tex.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
             tex.Apply();
             byte[] bytes = tex.EncodeToPNG();
             // This must match the Win.jpg name that MainMono.__ReadWinPictrue loads.

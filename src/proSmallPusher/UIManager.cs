@@ -352,8 +352,8 @@ namespace proSmallPusher
             var startImg = GetPanel<PanelGame>()?.hbImg;
             var spawn = PoolManager.Pools["UIPool"].Spawn("hbImg");
             // Random offset within a 0.5-unit radius on X/Y only; Z stays at the start position.
-            var x = UnityEngine.Random.insideUnitCircle*0.5f;
-            spawn.position = new Vector3(pos.position.x + x.x, pos.position.y + x.y, pos.position.z);
+            var offset = UnityEngine.Random.insideUnitCircle*0.5f;
+            spawn.position = new Vector3(pos.position.x + offset.x, pos.position.y + offset.y, pos.position.z);
             if (initCount > 0)
             {
                 ToolsManager.Instance.DelayCall(time, __InitImg);
