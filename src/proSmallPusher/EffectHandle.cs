@@ -84,7 +84,6 @@ namespace proSmallPusher
         {
             m_listObj.Remove(obj);
             Object.Destroy(obj);
-            obj = null;
         }
         void __Init()
         {

@@ -104,11 +104,6 @@ namespace proSmallPusher
         {
             MainManager.Instance.InvokeUpdate();
 
-            if (Input.GetMouseButtonDown(1))
-            {
-
-            }
-
             // Q resets the progress keys: both parameters go back to 10 and everything else to 0.
             if (Input.GetKeyDown(KeyCode.Q))
             {
@@ -195,7 +190,7 @@ namespace proSmallPusher
                 {
                     if (raw != null)
                     {
-                        raw.texture = www.texture as Texture;
+                        raw.texture = www.texture;
                     }
                 }
                 else
@@ -255,7 +250,7 @@ namespace proSmallPusher
                     Texture2D texture = new Texture2D(newW, newH);
                     texture.LoadImage(result);
                     yield return new WaitForSeconds(0.01f);
-                    raw.texture = texture as Texture;
+                    raw.texture = texture;
                     yield return new WaitForSeconds(0.01f);
                     Resources.UnloadUnusedAssets();
                 }

@@ -12,7 +12,6 @@ namespace proSmallPusher
         Transform dragGameObject;
         Vector3 offset;
         bool isPicking = false;
-        Vector3 targetScreenPoint;
         Vector3 m_v3LastPos;
         bool m_isEnterUI;
         Vector3 startPos;
@@ -65,16 +64,6 @@ namespace proSmallPusher
                 if (!m_isEnterUI)
                 {
                     CheckGameObject();
-                }
-            }
-
-            if (!m_isEnterUI)
-            {
-                if (isPicking)
-                {
-                    Vector3 thisscreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, targetScreenPoint.z);
-                    // The result of this call is thrown away.
-                    Camera.main.ScreenToWorldPoint(thisscreenPoint);
                 }
             }
 

@@ -29,10 +29,10 @@ namespace proSmallPusher {
         private Text m_txtLevel;                                // 当前关卡txt
         private Transform m_tranHand;                           // 手指引导
 
-        private List<GameObject> m_imgRedPoints;                // 图标建议列表
-        private List<Animator> m_animaBtns;                     // 按银本列表
+        private List<GameObject> m_imgRedPoints;                // 图标红点列表
+        private List<Animator> m_animaBtns;                     // 按钮动画列表
         // 下层
-        private Button m_btnPrivacy;                            // 隐私政策按
+        private Button m_btnPrivacy;                            // 隐私政策按钮
         private Text m_txtOnLine;                               // 在线红包倒计时
         private Image m_imgOnLine;                              // 在线红包倒计时图片
         private bool m_isCanSign;                               // 是否可签到
@@ -196,7 +196,7 @@ namespace proSmallPusher {
             }
             // A positive daily box count enables the box dot and animation, while zero or a
             // negative count disables them.
-            m_isCanOpenBox = data.dayBoxCount > 0 ? true : false;
+            m_isCanOpenBox = data.dayBoxCount > 0;
             if (m_imgRedPoints[1].activeSelf != m_isCanOpenBox)
             {
                 m_imgRedPoints[1].SetActive(m_isCanOpenBox);
@@ -342,7 +342,7 @@ namespace proSmallPusher {
         {
             // A timer at or below zero means the reward can be claimed, and negative values count
             // as ready too.
-            m_isCanGetHB = data.onLineTimeByFreeHB > 0 ? false : true;
+            m_isCanGetHB = data.onLineTimeByFreeHB <= 0;
             // This turns off only the Button component and leaves the GameObject visible so the
             // countdown text stays on screen.
             m_btnOnlineHB.enabled = m_isCanGetHB;

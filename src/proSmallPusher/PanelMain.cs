@@ -27,8 +27,8 @@ namespace proSmallPusher
         private Button m_btnMusic;                              // 音乐按钮
         private Button m_btnEffect;                             // 音效按钮
 
-        private List<GameObject> m_imgRedPoints;                // 图标建议列表
-        private List<Animator> m_animaBtns;                     // 按银本列表
+        private List<GameObject> m_imgRedPoints;                // 图标红点列表
+        private List<Animator> m_animaBtns;                     // 按钮动画列表
 
         private Text m_txtTotleMoney;                           // 当前现金txt
 
@@ -143,7 +143,7 @@ namespace proSmallPusher
                 m_animaBtns[0].enabled = isCanSign;
             }
 
-            bool isCanOpenBox = data.dayBoxCount > 0 ? true : false;
+            bool isCanOpenBox = data.dayBoxCount > 0;
             // The box dot uses the same both-must-differ rule as the sign dot.
             if (m_imgRedPoints[3].activeSelf != isCanOpenBox && m_animaBtns[3].enabled != isCanOpenBox)
             {

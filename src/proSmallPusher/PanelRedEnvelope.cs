@@ -229,7 +229,7 @@ namespace proSmallPusher
             m_btnBeforeOpen.interactable = false;
             // Counts closes made before opening. An interstitial plays on every even count (2nd,
             // 4th, ...). The count is reset whenever an envelope is received.
-            data.closePageCount += 1; ;
+            data.closePageCount += 1;
             if (data.closePageCount % 2 == 0)
             {
                 lygame.LyAds.openAd(Const.Instance.AdList[(int)AD.Interstitial]);

@@ -481,7 +481,7 @@ namespace proSmallPusher
             });
         }
         
-        // 1.提现
+        // 提现
         private void __UpdateWithdrawInfo()
         {
             switch (_index)

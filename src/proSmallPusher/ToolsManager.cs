@@ -346,9 +346,6 @@ namespace proSmallPusher
             if (obj != null)
             {
                 GameObject.Destroy(obj);
-                // Clears only the local parameter; the caller's reference still points at the
-                // destroyed object and compares equal to null only through Unity's overloaded ==.
-                obj = null;
             }
 
         }

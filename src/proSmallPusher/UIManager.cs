@@ -187,9 +187,6 @@ namespace proSmallPusher
             {
                 m_dicPanelList[panelName].DestroyMyself();
                 m_dicPanelList[panelName].RemoveAtAll();
-                // Setting to null before Remove has no further effect; the entry is removed on the
-                // next line.
-                m_dicPanelList[panelName] = null;
                 m_dicPanelList.Remove(panelName);
                 
                 Resources.UnloadUnusedAssets();
@@ -348,8 +345,6 @@ namespace proSmallPusher
         {
             float time = UnityEngine.Random.Range(0.05f, 0.08f);
 
-            // Fetched but unused; null when PanelGame is not open.
-            var startImg = GetPanel<PanelGame>()?.hbImg;
             var spawn = PoolManager.Pools["UIPool"].Spawn("hbImg");
             // Random offset within a 0.5-unit radius on X/Y only; Z stays at the start position.
             var offset = UnityEngine.Random.insideUnitCircle*0.5f;
