@@ -66,16 +66,10 @@ namespace proSmallPusher
 
             if (m_listDelete != null)
             {
-                // One nulled slot is removed for each recorded index. A callback may have removed
-                // timers before a slot, so the slots are found by their null, not by the index.
-                for (int i = m_listDelete.Count - 1; i >= 0; i--)
-                {
-                    m_list.Remove(null);
-                    if (i == 0)
-                    {
-                        m_listDelete = null;
-                    }
-                }
+                // A callback may have removed timers before a nulled slot, so the fired slots are
+                // found by their null, not by the recorded index.
+                m_list.RemoveAll(item => item == null);
+                m_listDelete = null;
             }
         }
 
